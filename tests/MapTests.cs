@@ -1,0 +1,55 @@
+using System;
+using System.IO;
+using System.Linq;
+using TMPro;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class MapTests
+{
+    // Alpha is held by Reds, Beta is Abandoned in 3025, and no faction holds Gamma's owner id.
+    static void Start(string redsColour = "#FF0000")
+    {
+        string dir = Directory.CreateTempSubdirectory().FullName;
+        File.WriteAllText(dir + "/s.csv", "id,name,sarna,x,y,2830,3025\n1,Alpha,w/Alpha,10,-20,2,2\n2,Beta,w/Beta,5,5,2,1\n3,Gamma,w/Gamma,0,0,9,9\n");
+        File.WriteAllText(dir + "/f.csv", $"ID,factionName,color\n1,Abandoned,#888\n2,Reds,{redsColour}\n");
+        Map.Start(dir + "/s.csv", dir + "/f.csv");
+    }
+
+    static string Log(Action action, bool error = false)
+    {
+        var log = new StringWriter();
+        TextWriter old = error ? Console.Error : Console.Out;
+        if (error) Console.SetError(log); else Console.SetOut(log);
+        try { action(); } finally { if (error) Console.SetError(old); else Console.SetOut(old); }
+        return log.ToString();
+    }
+
+    [Fact]
+    public void LoaderSceneEndsAndMainRuns()
+    {
+        Start();
+        Assert.Null(UnityEngine.Object.FindObjectOfType<LoadInnerSphere>());
+        Assert.Same(Map.main, UnityEngine.Object.FindObjectOfType<Main>());
+        Assert.Equal("3025", Map.main.cur_year.text);
+    }
+
+    [Fact]
+    public void Era3025ShowsOnlySystemsHeldByAFaction()
+    {
+        Start();
+        SystemInfos alpha = Assert.Single(Map.Stars());
+        Assert.Equal(("Alpha", "Reds", "10, -20", "w/Alpha"), (alpha.sys_name, alpha.sys_owner, alpha.sys_coords, alpha.sys_sarna));
+        Color c = alpha.GetComponent<SpriteRenderer>().color;
+        Assert.Equal((1f, 0f, 0f, 1f), (c.r, c.g, c.b, c.a));
+        Assert.Equal("Alpha", Map.Label(alpha).GetComponent<TMP_Text>().text);
+    }
+
+    [Fact]
+    public void FactionColourThatIsNotHtmlLogsColorWrong()
+    {
+        Assert.Contains("color wrong", Log(() => Start("red"), error: true));
+    }
+}
