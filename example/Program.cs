@@ -1,6 +1,8 @@
 // The start: does Unity's part and no more. It builds the loader scene and BT_Map in code (there are
 // no scene files), runs the stand-in's player loop until Main has started, and prints the screen.
+// Then each line of standard input is one frame of input, after which the screen is printed again.
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Text;
@@ -12,6 +14,12 @@ using UnityEngine.UI;
 
 Map.Start(args.Length > 0 ? args[0] : "data/systems.csv", args.Length > 1 ? args[1] : "data/factions.csv");
 Console.Write(Map.Screen());
+string line;
+while (!Application.hasQuit && (line = Console.ReadLine()) != null)
+{
+    Map.Step(line);
+    Console.Write(Application.hasQuit ? "quit\n" : Map.Screen());
+}
 
 /// <summary>
 /// The two scenes, built as Unity would load them from the editor's scene files.
@@ -66,6 +74,40 @@ public static class Map
         {
             typeof(Main).GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(main, value);
         }
+    }
+
+    // Applies one typed line as the player's input (the README lists them), then runs the frame.
+    public static void Step(string line)
+    {
+        string[] word = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        float Number(int i) => float.Parse(word[i], CultureInfo.InvariantCulture);
+        Input.mouseScrollDelta.y = 0;
+        Input.leftButtonDown = Input.leftButton = false;
+        Input.keyUp = KeyCode.None;
+        try
+        {
+            switch (word.FirstOrDefault())
+            {
+                case null: break;
+                case "scroll": Input.mouseScrollDelta.y = Number(1); break;
+                case "down": Input.leftButtonDown = true; goto case "drag";
+                case "drag": Input.leftButton = true; Input.mousePosition = new Vector3(Number(1), Number(2), 0); break;
+                case "ui": EventSystem.current.pointerOverUI = word[1] == "on"; break;
+                case "slider": main.mainSlider.value = Number(1); main.ValueChangeCheck(); break;
+                case "link": main.OpenLink(); break;
+                case "esc": Input.keyUp = KeyCode.Escape; break;
+                case "click":
+                    SystemInfos star = Stars().First(s => s.sys_name == string.Join(' ', word.Skip(1)));
+                    typeof(StarClick).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(star.GetComponent<StarClick>(), null);
+                    break;
+                default: throw new FormatException();
+            }
+        }
+        catch (Exception e) when (e is FormatException or IndexOutOfRangeException or InvalidOperationException)
+        {
+            Console.WriteLine("not understood: " + line);
+        }
+        Player.RunFrame();
     }
 
     static TMP_Text Text(string name) => new GameObject(name).AddComponent<TMP_Text>();

@@ -52,4 +52,70 @@ public class MapTests
     {
         Assert.Contains("color wrong", Log(() => Start("red"), error: true));
     }
+
+    [Fact]
+    public void SliderShowsItsEraAndAValueWithNoCaseKeepsIt()
+    {
+        Start();
+        Map.Step("slider 0");
+        Assert.Equal(("2830", 2), (Map.main.cur_year.text, Map.Stars().Length));
+        Map.Step("slider 2.5");
+        Assert.Equal(("2830", 2), (Map.main.cur_year.text, Map.Stars().Length));
+    }
+
+    [Fact]
+    public void WheelZoomsWithinBoundsAndRescalesStarsAndLabels()
+    {
+        Start();
+        foreach (var (line, size, scale, label) in new[] { ("scroll 1", 275f, 5f, false), ("scroll 20", 125f, 4f, true), ("scroll -20", 500f, 10f, false) })
+        {
+            Map.Step(line);
+            SystemInfos alpha = Map.Stars()[0];
+            Assert.Equal((size, scale, label), (Map.cam.orthographicSize, alpha.transform.localScale.x, Map.Label(alpha).activeSelf));
+        }
+    }
+
+    [Fact]
+    public void DragKeepsTheWorldPointUnderTheCursorButNotOverTheUI()
+    {
+        Start();
+        Map.Step("down 1068 540");
+        Map.Step("drag 960 540");
+        Assert.Equal(60f, Map.cam.transform.position.x, 3);
+        Map.Step("ui on");
+        Map.Step("down 960 540");
+        Map.Step("drag 500 500");
+        Assert.Equal(60f, Map.cam.transform.position.x, 3);
+    }
+
+    [Fact]
+    public void ClickFillsThePanelButNotOverTheUI()
+    {
+        Start();
+        Map.Step("ui on");
+        Map.Step("click Alpha");
+        Assert.Null(Map.main.sys_name_txt.text);
+        Map.Step("ui off");
+        Map.Step("click Alpha");
+        var panel = new[] { Map.main.sys_name_txt, Map.main.sys_owner_txt, Map.main.sys_coords_txt, Map.main.sys_sarna_txt };
+        Assert.Equal(new[] { "Alpha", "Reds", "10, -20", "w/Alpha" }, panel.Select(t => t.text));
+    }
+
+    [Fact]
+    public void LinkOpensTheClickedSystemsWikiPage()
+    {
+        Start();
+        Map.Step("click Alpha");
+        Assert.Equal("OpenURL w/Alpha", Log(() => Map.Step("link")).Trim());
+    }
+
+    [Fact]
+    public void EscapeQuits()
+    {
+        Start();
+        Map.Step("");
+        Assert.False(Application.hasQuit);
+        Map.Step("esc");
+        Assert.True(Application.hasQuit);
+    }
 }
