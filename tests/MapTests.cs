@@ -18,13 +18,15 @@ public class MapTests
         Map.Start(dir + "/s.csv", dir + "/f.csv");
     }
 
-    static string Log(Action action, bool error = false)
+    // What the action prints on the screen (standard output) and in the player log (standard error).
+    static (string screen, string log) Capture(Action action)
     {
-        var log = new StringWriter();
-        TextWriter old = error ? Console.Error : Console.Out;
-        if (error) Console.SetError(log); else Console.SetOut(log);
-        try { action(); } finally { if (error) Console.SetError(old); else Console.SetOut(old); }
-        return log.ToString();
+        TextWriter oldOut = Console.Out, oldError = Console.Error;
+        StringWriter screen = new(), log = new();
+        Console.SetOut(screen);
+        Console.SetError(log);
+        try { action(); } finally { Console.SetOut(oldOut); Console.SetError(oldError); }
+        return (screen.ToString(), log.ToString());
     }
 
     [Fact]
@@ -50,7 +52,7 @@ public class MapTests
     [Fact]
     public void FactionColourThatIsNotHtmlLogsColorWrong()
     {
-        Assert.Contains("color wrong", Log(() => Start("red"), error: true));
+        Assert.Contains("color wrong", Capture(() => Start("red")).log);
     }
 
     [Fact]
@@ -106,7 +108,7 @@ public class MapTests
     {
         Start();
         Map.Step("click Alpha");
-        Assert.Equal("OpenURL w/Alpha", Log(() => Map.Step("link")).Trim());
+        Assert.Equal("OpenURL w/Alpha", Capture(() => Map.Step("link")).screen.Trim());
     }
 
     [Fact]
