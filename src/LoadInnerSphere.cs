@@ -13,6 +13,9 @@ public class LoadInnerSphere : MonoBehaviour
     bool start = true;
     void Start()
     {
+        // The load starts here, so the operation exists before its activation is held back.
+        StartCoroutine(Load());
+        start = false;
         asyncLoad.allowSceneActivation = false;
     }
 
@@ -23,10 +26,11 @@ public class LoadInnerSphere : MonoBehaviour
         {
             StartCoroutine(Load());
         }
-        // Cleared after the first frame, so the load coroutine is started only once.
+        // Start has already cleared this, so the load coroutine is started only once.
         start = false;
 
-        if (asyncLoad.isDone)
+        // A held load stops at progress 0.9 and is not done until it may activate.
+        if (asyncLoad.progress >= 0.9f)
         {
             //allow the scene to be swapped to
             asyncLoad.allowSceneActivation = true;

@@ -132,7 +132,7 @@ public static class Player
     }
 
     // One frame: Awake and Start where not yet had, Update, one step of each coroutine, then the
-    // scene loads asked for in an earlier frame that may activate.
+    // scene loads asked for in an earlier frame: each reaches progress 0.9 and activates if it may.
     public static void RunFrame()
     {
         var running = coroutines.ToList();
@@ -145,8 +145,10 @@ public static class Player
             try { if (!routine.MoveNext()) coroutines.Remove(routine); }
             catch (Exception e) { coroutines.Remove(routine); Debug.Log(e); }
         }
-        foreach (var load in loads.Where(l => l.frame < frame && l.allowSceneActivation).ToList())
+        foreach (var load in loads.Where(l => l.frame < frame).ToList())
         {
+            load.progress = 0.9f;
+            if (!load.allowSceneActivation) continue;
             loads.Remove(load);
             Load(load.scene);
             load.isDone = true;
@@ -165,6 +167,7 @@ public static class Player
 public class AsyncOperation
 {
     public bool isDone { get; internal set; }
+    public float progress { get; internal set; }
     public bool allowSceneActivation = true;
     internal string scene;
     internal int frame;

@@ -32,7 +32,7 @@ public class MapTests
     [Fact]
     public void LoaderSceneEndsAndMainRuns()
     {
-        Start();
+        Assert.DoesNotContain("Exception", Capture(() => Start()).log);
         Assert.Null(UnityEngine.Object.FindObjectOfType<LoadInnerSphere>());
         Assert.Same(Map.main, UnityEngine.Object.FindObjectOfType<Main>());
         Assert.Equal("3025", Map.main.cur_year.text);
