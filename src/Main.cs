@@ -110,6 +110,8 @@ public class Main : MonoBehaviour {
                             // used by ActivateStars.
                             year= item.Key.ToString();
                             print("year:" + placenumber + "->" + year + "t:" + System.DateTime.Now.ToString("hh.mm.ss.ffffff"));
+                            owner = "na";
+                            col = Color.black;
                             // With duplicate faction IDs the last matching row wins.
                             for (var j = 0; j < dataFactions.Count; j++)
                             {

@@ -9,11 +9,12 @@ using Xunit;
 
 public class MapTests
 {
-    // Alpha is held by Reds, Beta is Abandoned in 3025, and no faction holds Gamma's owner id.
+    // Alpha is held by Reds, Beta is Abandoned in 3025, and Gamma is held by Reds in 2830 but by no
+    // faction in 3025.
     static void Start(string redsColour = "#FF0000")
     {
         string dir = Directory.CreateTempSubdirectory().FullName;
-        File.WriteAllText(dir + "/s.csv", "id,name,sarna,x,y,2830,3025\n1,Alpha,w/Alpha,10,-20,2,2\n2,Beta,w/Beta,5,5,2,1\n3,Gamma,w/Gamma,0,0,9,9\n");
+        File.WriteAllText(dir + "/s.csv", "id,name,sarna,x,y,2830,3025\n1,Alpha,w/Alpha,10,-20,2,2\n2,Beta,w/Beta,5,5,2,1\n3,Gamma,w/Gamma,0,0,2,9\n");
         File.WriteAllText(dir + "/f.csv", $"ID,factionName,color\n1,Abandoned,#888\n2,Reds,{redsColour}\n");
         Map.Start(dir + "/s.csv", dir + "/f.csv");
     }
@@ -60,9 +61,9 @@ public class MapTests
     {
         Start();
         Map.Step("slider 0");
-        Assert.Equal(("2830", 2), (Map.main.cur_year.text, Map.Stars().Length));
+        Assert.Equal(("2830", 3), (Map.main.cur_year.text, Map.Stars().Length));
         Map.Step("slider 2.5");
-        Assert.Equal(("2830", 2), (Map.main.cur_year.text, Map.Stars().Length));
+        Assert.Equal(("2830", 3), (Map.main.cur_year.text, Map.Stars().Length));
     }
 
     [Fact]
