@@ -327,9 +327,9 @@ public class Main : MonoBehaviour {
        
     }
 
-    void ActivateStars(string v)
+    void ActivateStars(string year)
     {
-        cur_year.text = v;
+        cur_year.text = year;
 
 
         // Hiding every star first clears the previous era.
@@ -342,7 +342,7 @@ public class Main : MonoBehaviour {
         {
             // Systems with no matching faction keep the owner "na", and they stay hidden together
             // with "Abandoned" ones.
-            if (star.name.Contains(v) && !star.GetComponent<SystemInfos>().sys_owner.Equals("Abandoned") && !star.GetComponent<SystemInfos>().sys_owner.Equals("na"))
+            if (star.name.Contains(year) && !star.GetComponent<SystemInfos>().sys_owner.Equals("Abandoned") && !star.GetComponent<SystemInfos>().sys_owner.Equals("na"))
             {
                 star.SetActive(true);
             }
