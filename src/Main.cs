@@ -78,88 +78,84 @@ public class Main : MonoBehaviour {
 
             // Column order decides meaning here, so the row must enumerate in the file's column
             // order.
-            using (var it = data[i].GetEnumerator()) {
-                while (it.MoveNext()) {
-                    KeyValuePair<string, object> item = it.Current;
-                    print("Looping:" + i + "=>" + System.DateTime.Now.ToString("hh.mm.ss.ffffff"));
-                    switch (placenumber)
-                    {
-                        case 0:
-                            year = item.Value.ToString();
-                            break;
-                        case 1:
-                            name = item.Value.ToString();
-                            break;
-                        case 2:
-                            sarna = item.Value.ToString();
-                            break;
-                        case 3:
-                            
-                            X = float.Parse(item.Value.ToString(), CultureInfo.InvariantCulture.NumberFormat);
-                            coords+= X.ToString();
-                            break;
-                        case 4:
-                         
-                            Y = float.Parse(item.Value.ToString(), CultureInfo.InvariantCulture.NumberFormat);
-                            coords += ", "+Y.ToString();
-                            break;
-                        default:
-                            ownerid = item.Value.ToString();
-                            print("owner:" + placenumber + "->" + ownerid + "t:" + System.DateTime.Now.ToString("hh.mm.ss.ffffff"));
-                            // The era comes from the column header, so it must match the strings
-                            // used by ActivateStars.
-                            year= item.Key.ToString();
-                            print("year:" + placenumber + "->" + year + "t:" + System.DateTime.Now.ToString("hh.mm.ss.ffffff"));
-                            owner = "na";
-                            col = Color.black;
-                            // With duplicate faction IDs the last matching row wins.
-                            for (var j = 0; j < dataFactions.Count; j++)
+            foreach (KeyValuePair<string, object> item in data[i]) {
+                print("Looping:" + i + "=>" + System.DateTime.Now.ToString("hh.mm.ss.ffffff"));
+                switch (placenumber)
+                {
+                    case 0:
+                        year = item.Value.ToString();
+                        break;
+                    case 1:
+                        name = item.Value.ToString();
+                        break;
+                    case 2:
+                        sarna = item.Value.ToString();
+                        break;
+                    case 3:
+                        
+                        X = float.Parse(item.Value.ToString(), CultureInfo.InvariantCulture.NumberFormat);
+                        coords+= X.ToString();
+                        break;
+                    case 4:
+                     
+                        Y = float.Parse(item.Value.ToString(), CultureInfo.InvariantCulture.NumberFormat);
+                        coords += ", "+Y.ToString();
+                        break;
+                    default:
+                        ownerid = item.Value.ToString();
+                        print("owner:" + placenumber + "->" + ownerid + "t:" + System.DateTime.Now.ToString("hh.mm.ss.ffffff"));
+                        // The era comes from the column header, so it must match the strings
+                        // used by ActivateStars.
+                        year= item.Key.ToString();
+                        print("year:" + placenumber + "->" + year + "t:" + System.DateTime.Now.ToString("hh.mm.ss.ffffff"));
+                        owner = "na";
+                        col = Color.black;
+                        // With duplicate faction IDs the last matching row wins.
+                        for (var j = 0; j < dataFactions.Count; j++)
+                        {
+                            if (dataFactions[j]["ID"].ToString().Equals(ownerid))
                             {
-                                if (dataFactions[j]["ID"].ToString().Equals(ownerid))
+                                print("using avail:" + placenumber + "->" + dataFactions[j]["ID"] + "t:" + System.DateTime.Now.ToString("hh.mm.ss.ffffff"));
+                                owner = dataFactions[j]["factionName"].ToString();
+                                if (!ColorUtility.TryParseHtmlString(dataFactions[j]["color"].ToString(), out col))
                                 {
-                                    print("using avail:" + placenumber + "->" + dataFactions[j]["ID"] + "t:" + System.DateTime.Now.ToString("hh.mm.ss.ffffff"));
-                                    owner = dataFactions[j]["factionName"].ToString();
-                                    if (!ColorUtility.TryParseHtmlString(dataFactions[j]["color"].ToString(), out col))
-                                    {
-                                        Debug.LogWarning("color wrong");
-                                    }
+                                    Debug.LogWarning("color wrong");
                                 }
                             }
+                        }
 
-                            Vector3 pos = new Vector3(X, Y, 0);
+                        Vector3 pos = new Vector3(X, Y, 0);
 
-                            GameObject aStar = Instantiate(star, pos, Quaternion.identity);
+                        GameObject aStar = Instantiate(star, pos, Quaternion.identity);
 
-                            // Stars start hidden and are all kept in allstarsyear; ActivateStars
-                            // reveals one era.
-                            aStar.isStatic = true;
+                        // Stars start hidden and are all kept in allstarsyear; ActivateStars
+                        // reveals one era.
+                        aStar.isStatic = true;
 
-                            aStar.GetComponent<SpriteRenderer>().color = col;
+                        aStar.GetComponent<SpriteRenderer>().color = col;
 
 
-           
-                            aStar.GetComponent<SystemInfos>().sys_name = name;
-                            aStar.GetComponent<SystemInfos>().sys_coords = coords;
-            
-                            aStar.GetComponent<SystemInfos>().sys_sarna = sarna;
-                            aStar.GetComponent<SystemInfos>().sys_owner = owner;
+       
+                        aStar.GetComponent<SystemInfos>().sys_name = name;
+                        aStar.GetComponent<SystemInfos>().sys_coords = coords;
+        
+                        aStar.GetComponent<SystemInfos>().sys_sarna = sarna;
+                        aStar.GetComponent<SystemInfos>().sys_owner = owner;
 
-                            // The era is appended to the instance name, e.g. "Star(Clone)3025",
-                            // and ActivateStars finds it by substring.
-                            aStar.name+= year;
+                        // The era is appended to the instance name, e.g. "Star(Clone)3025",
+                        // and ActivateStars finds it by substring.
+                        aStar.name+= year;
 
-                            aStar.SetActive(false);
+                        aStar.SetActive(false);
 
-                            // The star prefab must have a "P_Name" child somewhere below it, or
-                            // this lookup returns null.
-                            RecursiveFindChild(aStar.transform, "P_Name").gameObject.GetComponent<TMP_Text>().text = name;
+                        // The star prefab must have a "P_Name" child somewhere below it, or
+                        // this lookup returns null.
+                        RecursiveFindChild(aStar.transform, "P_Name").gameObject.GetComponent<TMP_Text>().text = name;
 
-                            allstarsyear.Add(aStar);
-                            break;
-                    }
-                    placenumber++;
+                        allstarsyear.Add(aStar);
+                        break;
                 }
-
+                placenumber++;
             }
 
         }
