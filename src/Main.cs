@@ -106,7 +106,7 @@ public class Main : MonoBehaviour {
                         print("owner:" + placenumber + "->" + ownerid + "t:" + System.DateTime.Now.ToString("hh.mm.ss.ffffff"));
                         // The era comes from the column header, so it must match the strings
                         // used by ActivateStars.
-                        year= item.Key.ToString();
+                        year= item.Key;
                         print("year:" + placenumber + "->" + year + "t:" + System.DateTime.Now.ToString("hh.mm.ss.ffffff"));
                         owner = "na";
                         col = Color.black;
